@@ -1,0 +1,27 @@
+namespace kuaishuo
+{
+    /// <summary>
+    /// A data structure that represents hanzi, pinyin or english, along with
+    /// any extra info required
+    /// </summary>
+    public class SearchTerm
+    {
+        public enum Types
+        {
+            Unknown = 0,
+            English,
+            Pinyin,
+            Hanzi, // also includes mixed types
+            /// <summary>
+            /// Mixed shares the value 3 with Hanzi, so a switch case for Hanzi also catches Mixed.
+            /// </summary>
+            Mixed = 3
+        };
+
+        public Types type;
+
+        public string text;
+
+        public Pinyin pinyin;
+    }
+}
