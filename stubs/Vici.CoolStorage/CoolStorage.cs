@@ -67,8 +67,7 @@ namespace Vici.CoolStorage
             var command = new SqliteCommand(sql, connection);
             for (int i = 0; i + 1 < parameters.Length; i += 2)
             {
-                var value = parameters[i + 1];
-                command.Parameters.AddWithValue((string)parameters[i], value ?? DBNull.Value);
+                command.Parameters.AddWithValue((string)parameters[i], parameters[i + 1] ?? DBNull.Value);
             }
             return command;
         }
