@@ -138,7 +138,7 @@ namespace kuaishuo
             else
             {
                 // attempt equality search on English phrase
-                results.AddRange(searchEnglish(query));
+                results.AddRange(searchEnglish(query.ToLower()));
                 
                 // When a multi-word query matches an English phrase as a whole, those rows come
                 // back in SQL order and are not filtered by the cutoff.

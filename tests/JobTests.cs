@@ -50,6 +50,7 @@ namespace kuaishuo.Tests
         public void MixedAndMultiWordSearch()
         {
             Assert.Equal(new[] { "梅花" }, Shown("plum blossom"));
+            Assert.Equal(new[] { "梅花" }, Shown("Plum blossom"));
             Assert.Equal(new[] { "花草" }, Shown("花 cao3"));
 
             // Weak matches show only when the same query comes again, as MainPage retries it.
