@@ -87,7 +87,7 @@ namespace kuaishuo
             // Relevance is rewritten in place, so a second call rescales it again.
             foreach (DictionaryEntry entry in bucket.Values)
             {
-                entry.relevance *= hitCounter[entry.id] / total;
+                entry.relevance = entry.relevance * hitCounter[entry.id] / total;
                 if (entry.relevance > cutoff)
                 {
                     arr.Add(entry);

@@ -53,9 +53,10 @@ namespace kuaishuo.Tests
             Assert.Equal(new[] { "梅花" }, Shown("Plum blossom"));
             Assert.Equal(new[] { "花草" }, Shown("花 cao3"));
 
-            // Weak matches show only when the same query comes again, as MainPage retries it.
+            // Weak matches show only when the same query comes again, as MainPage retries it. An
+            // entry that one term of two reaches keeps half its relevance.
             Assert.Empty(db.search("grass flower"));
-            Assert.Equal(new[] { "花草" }, Shown("grass flower"));
+            Assert.Equal(new[] { "草", "花", "花草", "草地", "梅花" }, Shown("grass flower"));
             Assert.Equal(new[] { "花" }, Shown("flower"));
             Assert.Equal(new[] { "花", "梅花", "花草" }, Shown(" flower "));
 

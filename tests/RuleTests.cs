@@ -34,15 +34,15 @@ namespace kuaishuo.Tests
         }
 
         [Fact]
-        public void AggregatorKeepsEntriesEveryTermReachesByRelevanceThenPinyin()
+        public void AggregatorScalesByShareOfTermsThenSortsByRelevanceThenPinyin()
         {
             var agg = new SearchResultAggregator();
             agg.Add(new[] { Entry(1, "hua1", 30), Entry(2, "cao3", 60), Entry(3, "ba1", 40), Entry(4, "di4", 20) });
-            agg.Add(new[] { Entry(2, "cao3", 40), Entry(1, "hua1", 80), Entry(3, "ba1", 60), Entry(4, "di4", 20), Entry(5, "wo3", 100) });
+            agg.Add(new[] { Entry(2, "cao3", 40), Entry(1, "hua1", 80), Entry(3, "ba1", 60), Entry(4, "di4", 20), Entry(5, "wo3", 120) });
 
             var results = agg.Results(50);
 
-            Assert.Equal(new[] { 1, 3, 2 }, System.Array.ConvertAll(results, e => e.id));
+            Assert.Equal(new[] { 1, 3, 2, 5 }, System.Array.ConvertAll(results, e => e.id));
             Assert.Equal(110, results[0].relevance);
         }
 
