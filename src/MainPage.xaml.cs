@@ -226,7 +226,7 @@ namespace kuaishuo
         {
             BackgroundWorker backgroundWorker = sender as BackgroundWorker;
             IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication();
-            IsolatedStorageFileStream output = new IsolatedStorageFileStream(filename, FileMode.Create, isolatedStorage);
+            using (IsolatedStorageFileStream output = new IsolatedStorageFileStream(filename, FileMode.Create, isolatedStorage))
             using (ZipInputStream stream = new ZipInputStream(e.Argument as System.IO.Stream))
             {
                 ZipEntry entry = stream.GetNextEntry();
@@ -242,7 +242,6 @@ namespace kuaishuo
                     backgroundWorker.ReportProgress(progress);
                 }
             }
-            output.Close();
         }
 
         private void unzip_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -257,6 +256,16 @@ namespace kuaishuo
             PhoneApplicationService.Current.UserIdleDetectionMode = IdleDetectionMode.Enabled;
             DownloadProgress.Value = 0;
             DownloadProgressText.Text = "";
+            if (e.Error != null)
+            {
+                // Unpacking failed: show why, and remove the partial file so that it is not
+                // opened as the dictionary and the download can be tried again
+                DownloadProgressText.Text = e.Error.Message;
+                DownloadButton.IsEnabled = true;
+                IsolatedStorageFile isolatedStorage = IsolatedStorageFile.GetUserStoreForApplication();
+                if (isolatedStorage.FileExists(filename)) isolatedStorage.DeleteFile(filename);
+                return;
+            }
             dictionary = new DictionaryDatabase(filename);
             LoadStats();
         }
