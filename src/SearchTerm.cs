@@ -13,9 +13,9 @@ namespace kuaishuo
             Pinyin,
             Hanzi, // also includes mixed types
             /// <summary>
-            /// Mixed shares the value 3 with Hanzi, so a switch case for Hanzi also catches Mixed.
+            /// Mixed shares its value with Hanzi, so a switch case for Hanzi also catches Mixed.
             /// </summary>
-            Mixed = 3
+            Mixed = Hanzi
         };
 
         public Types type;
