@@ -174,21 +174,21 @@ namespace kuaishuo
             {
                 // Track download speed
                 moving.AddDataPoint(e.BytesReceived / 1024);
-                float bytesrecd = (float)e.BytesReceived / (1024*1024);
-                float bytesrcvd = (float)e.TotalBytesToReceive / (1024*1024);
+                float megabytesReceived = (float)e.BytesReceived / (1024*1024);
+                float megabytesToReceive = (float)e.TotalBytesToReceive / (1024*1024);
                 float speed = moving.Average();
                 if (speed > 100)
                 {
                     float speedmb = speed / 1024;
                     DownloadProgressText.Text = String.Format(
                         "Downloading {0}...{1}% ({2:f1}/{3:f1}MB at {4:f1}MB/s)",
-                        compressed, e.ProgressPercentage, bytesrecd, bytesrcvd, speedmb);
+                        compressed, e.ProgressPercentage, megabytesReceived, megabytesToReceive, speedmb);
                 }
                 else
                 {
                     DownloadProgressText.Text = String.Format(
                         "Downloading {0}...{1}% ({2:f1}/{3:f1}MB at {4:f1}KB/s)",
-                        compressed, e.ProgressPercentage, bytesrecd, bytesrcvd, speed);
+                        compressed, e.ProgressPercentage, megabytesReceived, megabytesToReceive, speed);
                 }
                 if (DownloadProgress.Value <= DownloadProgress.Maximum)
                     DownloadProgress.Value = (e.ProgressPercentage / 2f);
@@ -277,32 +277,32 @@ namespace kuaishuo
         private void LoadStats()
         {
             DictionaryInfo.Text = "";
-            Run r2 = new Run();
-            r2.Text = "CC-CEDICT\n";
-            r2.FontWeight = FontWeights.Bold;
-            DictionaryInfo.Inlines.Add(r2);
-            r2 = new Run();
-            r2.Text = "Community-maintained, free Chinese-English dictionary published by MDBG;" +
+            Run run = new Run();
+            run.Text = "CC-CEDICT\n";
+            run.FontWeight = FontWeights.Bold;
+            DictionaryInfo.Inlines.Add(run);
+            run = new Run();
+            run.Text = "Community-maintained, free Chinese-English dictionary published by MDBG;" +
                 " converted to SQLite for this application (by Sam Porter).\n\n";
-            DictionaryInfo.Inlines.Add(r2);
-            r2 = new Run();
-            r2.Text = "Dictionary Statistics\n";
-            r2.FontWeight = FontWeights.Bold;
-            DictionaryInfo.Inlines.Add(r2);
+            DictionaryInfo.Inlines.Add(run);
+            run = new Run();
+            run.Text = "Dictionary Statistics\n";
+            run.FontWeight = FontWeights.Bold;
+            DictionaryInfo.Inlines.Add(run);
             long records = dictionary.countRecords();
             long english = dictionary.countEnglish();
             long pinyin = dictionary.countPinyin();
             long hanzi = dictionary.countHanzi();
-            r2 = new Run();
-            r2.Text = string.Format("The dictionary contains {0} records, indexed by {1} unique search terms comprising:\n" +
+            run = new Run();
+            run.Text = string.Format("The dictionary contains {0} records, indexed by {1} unique search terms comprising:\n" +
                     "• {2} English words/phrases\n• {3} Pinyin syllable/tone combinations\n" +
                     "• {4} Chinese Hanzi (characters)", records, english + pinyin + hanzi, english, pinyin, hanzi);
-            DictionaryInfo.Inlines.Add(r2);
-            r2 = new Run();
-            r2.Text = "\r\n\r\nFor more information about CC-CEDICT:\r\n" +
+            DictionaryInfo.Inlines.Add(run);
+            run = new Run();
+            run.Text = "\r\n\r\nFor more information about CC-CEDICT:\r\n" +
                 "http://cc-cedict.org/wiki/\r\n\r\nSQLite database available from:\r\n" +
                 "http://downloads.example/" + compressed;
-            DictionaryInfo.Inlines.Add(r2);
+            DictionaryInfo.Inlines.Add(run);
         }
 
         #endregion
