@@ -4,7 +4,7 @@ using Xunit;
 namespace kuaishuo.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on.
+    /// The rules that searching, entry detail and the download speed rest on.
     /// </summary>
     public class RuleTests
     {

@@ -4,10 +4,10 @@ using Xunit;
 namespace kuaishuo.Tests
 {
     /// <summary>
-    /// One test a job, joined as MainPage joins it: search, then MainViewModel.LoadData, then the
-    /// rows read back from Items.
+    /// One test for each thing the app does, joined as MainPage joins it: search, then
+    /// MainViewModel.LoadData, then the rows read back from Items.
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         readonly DictionaryDatabase db = SampleDictionary.Open();
 
